@@ -2,8 +2,9 @@ namespace JSON.GTA.Logistics.YLD
 {
     public static class Helper
     {
-        public static readonly string GetYLDUrl = @"http://sys.yyyd56.com:8090";
-        public static readonly string getPostPrintUri = @"http://sys.yyyd56.com:8090/parcelsApiService/freemarkerPrint?";
+        // YLD_SERVICE_URL, when set, names the service's base address in place of the carrier's.
+        public static readonly string GetYLDUrl = System.Environment.GetEnvironmentVariable("YLD_SERVICE_URL") ?? @"http://sys.yyyd56.com:8090";
+        public static readonly string getPostPrintUri = GetYLDUrl + @"/parcelsApiService/freemarkerPrint?";
 
         public static string[] GetAccount()
         {

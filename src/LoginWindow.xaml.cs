@@ -122,7 +122,7 @@ namespace JSON.GTA.Logistics.YLD
                 }
                 else
                 {
-                    throw new Exception(Resources.UserIdOrPasswordError);
+                    throw new Exception(Properties.Resources.UserIdOrPasswordError);
                 }
             }
         }

@@ -463,8 +463,8 @@ namespace JSON.GTA.Logistics.YLD
             yldOrderInfo.shipCode = order.TypeCode.Value;
             yldOrderInfo.shipName = order.TypeCode.Name;
             yldOrderInfo.apname = order.FullName;
-            // Throws when Country is null. The raw Code is sent, not the GetCountryCode result.
-            yldOrderInfo.desCode = order.Country.Code;
+            // Throws when Country is null. GetCountryCode gives the upper-case two-letter code.
+            yldOrderInfo.desCode = GetCountryCode(order.Country);
             yldOrderInfo.street1 = order.Addr1;
             yldOrderInfo.street2 = order.Addr2;
             yldOrderInfo.city = order.City;
@@ -479,10 +479,10 @@ namespace JSON.GTA.Logistics.YLD
             foreach (var item in order.ContainProduct)
             {
                 YLDProductForJson yldProductInfo = new YLDProductForJson();
-                // This value is overwritten on the next line, so apdescription always carries
-                // DeclareName. customsArticleName is never set.
+                // apdescription carries the name edited in the customs lines, customsArticleName
+                // the declared name.
                 yldProductInfo.apdescription = item.Name;
-                yldProductInfo.apdescription = item.DeclareName;
+                yldProductInfo.customsArticleName = item.DeclareName;
                 yldProductInfo.apquantity = item.Count;
                 yldProductInfo.apvalue = item.Amount;
                 yldProductInfo.apweight = item.Weight;
