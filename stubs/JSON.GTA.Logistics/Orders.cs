@@ -1,5 +1,4 @@
 // Stand-in for the host program's order model, as the host hands it to a carrier plug-in.
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
