@@ -22,8 +22,7 @@ namespace JSON.GTA.API.Contract
     /// </summary>
     public enum ShopType
     {
-        Ebay,
-        Amazon
+        Ebay
     }
 
     /// <summary>
