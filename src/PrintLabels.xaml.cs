@@ -14,8 +14,8 @@ namespace JSON.GTA.Logistics.YLD
     public partial class PrintLabels : BaseWindow
     {
         /// <summary>
-        /// Package codes passed in by the caller; each becomes one apRefNo entry in the print
-        /// query.
+        /// Package codes passed in by the caller; they go comma-separated in the one apRefNo entry
+        /// of the print query.
         /// </summary>
         private string[] OrderNums;
         
@@ -114,9 +114,9 @@ namespace JSON.GTA.Logistics.YLD
                     // before apRefNo, which GetPostData guarantees.
                     string substr = path.Substring(index + 9, apRefNo - index - 9);
                     string[]mount = Helper.GetAccount();
-                    // Replace acts on every match of the old id in the whole URL, including any
-                    // order number that contains the same text.
-                    path = path.Replace(substr,mount[2]);
+                    // Only the apUserId value is swapped, so order numbers that contain the same
+                    // text stay as they are.
+                    path = path.Replace("apUserId=" + substr, "apUserId=" + mount[2]);
                     LogisticsClientHelper.OpenUri(path);
                 }                
 
@@ -136,14 +136,15 @@ namespace JSON.GTA.Logistics.YLD
             string[] mount = Helper.GetAccount();
             postBuilder.Append(string.Format("&apUserId={0}", mount[2]));
             int i = 1;
-            // This loop appends a new "&apRefNo=" for each code and puts a comma after every code
-            // except the last. For codes A and B it produces "&apRefNo=A,&apRefNo=B".
+            // This loop appends one "&apRefNo=" and puts a comma after every code except the
+            // last. For codes A and B it produces "&apRefNo=A,B".
+            postBuilder.Append("&apRefNo=");
             foreach (string item in OrderNums)
             {
                 if (i == OrderNums.Length)
-                    postBuilder.Append(string.Format("&apRefNo={0}", item));
+                    postBuilder.Append(item);
                 else
-                    postBuilder.Append(string.Format("&apRefNo={0},", item));
+                    postBuilder.Append(string.Format("{0},", item));
 
                 i++;
             }

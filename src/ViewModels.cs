@@ -513,13 +513,13 @@ namespace JSON.GTA.Logistics.YLD
         /// <param name="orders">要提交的订单列表。</param>
         internal bool Submit(YLDOrder[] orders)
         {
-            // Every order is attempted, but only the last order's result is returned, so earlier
-            // failures show only through each order's ErrorMessage.
-            bool result = false;
+            // Every order is attempted, and true is returned only when each one stands submitted
+            // afterwards; a failure also shows through that order's ErrorMessage.
+            bool result = true;
             this.IsWaiting = true;
             foreach (YLDOrder item in orders)
             {
-                result = submit(item);
+                result = (submit(item) || item.IsSubmitted) && result;
             }
             this.IsWaiting = false;
             return result;

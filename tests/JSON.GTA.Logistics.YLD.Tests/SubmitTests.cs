@@ -105,7 +105,7 @@ namespace JSON.GTA.Logistics.YLD.Tests
             YLDOrder refused = Order("NONE");
             YLDOrder accepted = Order();
 
-            Assert.True(viewModels.Submit(new[] { refused, accepted }));
+            Assert.False(viewModels.Submit(new[] { refused, accepted }));
 
             Assert.Equal("Missing or wrong: shipCode", refused.ErrorMessage);
             Assert.False(refused.IsSubmitted);
