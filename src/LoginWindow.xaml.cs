@@ -97,26 +97,26 @@ namespace JSON.GTA.Logistics.YLD
             using (WebClient request = new WebClient())
             {
                 request.Headers[HttpRequestHeader.ContentType] = "text/xml; charset=utf-8";
-                JObject resXml = null;
+                JObject response = null;
                 try
                 {
-                    resXml = JObject.Parse(Encoding.UTF8.GetString(request.DownloadData(string.Format("{0}/parcelsApiService/loginUser/{1}/{2}", Helper.GetYLDUrl, Uri.EscapeDataString(userName), Uri.EscapeDataString(password)))));
+                    response = JObject.Parse(Encoding.UTF8.GetString(request.DownloadData(string.Format("{0}/parcelsApiService/loginUser/{1}/{2}", Helper.GetYLDUrl, Uri.EscapeDataString(userName), Uri.EscapeDataString(password)))));
                 }
                 catch
                 {
                     throw new NotFoundServiceException();
                 }
-                if (resXml["success"].Value<string>().ToLower() == "true")
+                if (response["success"].Value<string>().ToLower() == "true")
                 {
-                    JObject mapXml = resXml["map"].Value<JObject>();
-                    if (!mapXml.HasValues)
+                    JObject map = response["map"].Value<JObject>();
+                    if (!map.HasValues)
                     {
-                        throw new Exception(resXml["errorMsg"].Value<string>());
+                        throw new Exception(response["errorMsg"].Value<string>());
                     }
                     else
                     {
-                        string Token = mapXml["apiToken"].Value<string>();
-                        LogisticsClientHelper.Save(LogisticsCompany.XLBYLD, new[] { userName, password, Token });
+                        string token = map["apiToken"].Value<string>();
+                        LogisticsClientHelper.Save(LogisticsCompany.XLBYLD, new[] { userName, password, token });
                         return;
                     }
                 }

@@ -113,10 +113,10 @@ namespace JSON.GTA.Logistics.YLD
                     // "&apUserId=42&apRefNo=..." it yields "42". This assumes apUserId comes
                     // before apRefNo, which GetPostData guarantees.
                     string substr = path.Substring(index + 9, apRefNo - index - 9);
-                    string[]mount = Helper.GetAccount();
+                    string[] account = Helper.GetAccount();
                     // Only the apUserId value is swapped, so order numbers that contain the same
                     // text stay as they are.
-                    path = path.Replace("apUserId=" + substr, "apUserId=" + mount[2]);
+                    path = path.Replace("apUserId=" + substr, "apUserId=" + account[2]);
                     LogisticsClientHelper.OpenUri(path);
                 }                
 
@@ -133,8 +133,8 @@ namespace JSON.GTA.Logistics.YLD
             StringBuilder postBuilder = new StringBuilder();
             // Index 2 of the account array is used as the user id in every request made by this
             // module.
-            string[] mount = Helper.GetAccount();
-            postBuilder.Append(string.Format("&apUserId={0}", mount[2]));
+            string[] account = Helper.GetAccount();
+            postBuilder.Append(string.Format("&apUserId={0}", account[2]));
             int i = 1;
             // This loop appends one "&apRefNo=" and puts a comma after every code except the
             // last. For codes A and B it produces "&apRefNo=A,B".

@@ -139,7 +139,7 @@ namespace JSON.GTA.Logistics.YLD
             {
                 if (Helper.ValidationLogin())
                 {
-                    string[] mount = Helper.GetAccount();
+                    string[] account = Helper.GetAccount();
                     using (WebClient wClient = new WebClient())
                     {
 
@@ -149,7 +149,7 @@ namespace JSON.GTA.Logistics.YLD
                         {
                             // Any network or parse failure becomes NotFoundServiceException, and
                             // the callback shows its message.
-                            response = JObject.Parse(Encoding.UTF8.GetString(wClient.DownloadData(Helper.GetYLDUrl + "/parcelsApiService/queryShipType/" + mount[2])));
+                            response = JObject.Parse(Encoding.UTF8.GetString(wClient.DownloadData(Helper.GetYLDUrl + "/parcelsApiService/queryShipType/" + account[2])));
                         }
                         catch
                         {
@@ -366,7 +366,7 @@ namespace JSON.GTA.Logistics.YLD
         /// </summary>
         private bool submit(YLDOrder order)
         {
-            string[] mount = Helper.GetAccount();
+            string[] account = Helper.GetAccount();
 
             if (!order.IsSubmitted)
             {
@@ -396,7 +396,7 @@ namespace JSON.GTA.Logistics.YLD
                     {
                         try
                         {
-                            string result = Encoding.UTF8.GetString(client.DownloadData(string.Format("{0}/parcelsApiService/addParcels/{1}?{2}", Helper.GetYLDUrl, mount[2], data)));
+                            string result = Encoding.UTF8.GetString(client.DownloadData(string.Format("{0}/parcelsApiService/addParcels/{1}?{2}", Helper.GetYLDUrl, account[2], data)));
                             // The reply is wrapped in [ ]; only the text between the first '[' and
                             // the last ']' is parsed, as one object.
                             result = result.Substring(result.IndexOf("[") + 1);
