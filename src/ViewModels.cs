@@ -174,7 +174,6 @@ namespace JSON.GTA.Logistics.YLD
                                 IDictionary<string, JToken> dictionary = item as IDictionary<string, JToken>;
                                 string shipCode = string.Empty;
                                 string shipName = string.Empty;
-                                MyTypes mytypes = null;
                                 // A channel with no shipCode or shipName key gets an empty string
                                 // for that field rather than being skipped.
                                 foreach (var ob in dictionary)
@@ -186,8 +185,7 @@ namespace JSON.GTA.Logistics.YLD
                                     if (ob.Key == "shipName")
                                         shipName = ob.Value.ToString();
                                 }
-                                mytypes = new MyTypes(shipName, shipCode);
-                                returnList.Add(mytypes);
+                                returnList.Add(new MyTypes(shipName, shipCode));
                             }
 
                             return returnList.ToArray();
@@ -198,7 +196,7 @@ namespace JSON.GTA.Logistics.YLD
                             // On a login-failure message the user logs in again and the fetch
                             // starts anew. This attempt still returns null, which the callback
                             // ignores.
-                            if (response["errorMsg"].Value<string>() == ErrorC&& LoginWindow.ShowWindow())
+                            if (response["errorMsg"].Value<string>() == LoginFailedMessage && LoginWindow.ShowWindow())
                             {
                                 ThreadProxy.Execute(
                                       GetLogisticsWays,
@@ -219,7 +217,7 @@ namespace JSON.GTA.Logistics.YLD
             // Reached when the login check fails; the callback then leaves Channels unset.
             return null;
         }
-        private string ErrorC = "登录失败,请重新获取密钥";
+        private string LoginFailedMessage = "登录失败,请重新获取密钥";
         /// <summary>
         /// 获取物流方式回调。
         /// </summary>
@@ -229,7 +227,7 @@ namespace JSON.GTA.Logistics.YLD
             {
                 // Retries only when a WebException carries the exact login-failure text. The retry
                 // calls GetLogisticsWays directly on the UI thread, and its result is discarded.
-                if (obj.Error is WebException && obj.Error.Message == ErrorC)
+                if (obj.Error is WebException && obj.Error.Message == LoginFailedMessage)
                 {
                     LoginWindow.ShowWindow();
                     GetLogisticsWays();
@@ -303,7 +301,7 @@ namespace JSON.GTA.Logistics.YLD
         /// <summary>
         /// 格式化模式。
         /// </summary>
-        private const string format = "%22";
+        private const string encodedQuote = "%22";
 
         /// <summary>
         /// 裕利德订单列表。
@@ -390,7 +388,7 @@ namespace JSON.GTA.Logistics.YLD
                     string data = GetJsonDataStr(order);
 
                     //格式化
-                    data = data.Replace("\"", format);
+                    data = data.Replace("\"", encodedQuote);
 
                     using (WebClient client = new WebClient())
                     {
@@ -406,23 +404,23 @@ namespace JSON.GTA.Logistics.YLD
                             {
                                 string trackingNo = response["trackingNo"].Value<string>();
 
-                                // ordle is the declared total value, the sum of Amount times
-                                // Count. currency is the total weight, the sum of Count times
+                                // declaredValue is the declared total value, the sum of Amount times
+                                // Count. totalWeight is the total weight, the sum of Count times
                                 // Weight. For 2 items at 5.0 each weighing 0.3, that gives 10.0
                                 // and 0.6.
-                                double ordle = 0;
-                                double currency = 0;
+                                double declaredValue = 0;
+                                double totalWeight = 0;
                                 foreach (var item in order.ContainProduct)
                                 {
-                                    ordle = ordle + item.Amount * item.Count;
-                                    currency = currency + item.Count * item.Weight;
+                                    declaredValue = declaredValue + item.Amount * item.Count;
+                                    totalWeight = totalWeight + item.Count * item.Weight;
                                 }
 
                                 order.Source.NewLogistics = new LogisticsResult2(
                                    trackingNo,
                                    order.TypeCode.Name,
-                                   ordle,
-                                   currency,
+                                   declaredValue,
+                                   totalWeight,
                                    null,
                                    null,
                                    null,

@@ -449,7 +449,7 @@ namespace JSON.GTA.Logistics.YLD
             // checked.
             get
             {
-                string[] ps = new string[] 
+                string[] errors = new string[] 
                 {
                     this["FullName"],
                     this["TypeCode"],
@@ -463,7 +463,7 @@ namespace JSON.GTA.Logistics.YLD
 
                 // Empty when every required field is filled. submit treats an empty result as
                 // valid.
-                return string.Join(Environment.NewLine, ps.Where(e => !string.IsNullOrWhiteSpace(e)));
+                return string.Join(Environment.NewLine, errors.Where(e => !string.IsNullOrWhiteSpace(e)));
             }
         }
 
