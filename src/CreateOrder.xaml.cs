@@ -121,7 +121,7 @@ namespace JSON.GTA.Logistics.YLD
             if (Helper.ValidationLogin() && MessageBoxHelper.Confirm(Confirms.SubmitAllItems))
                 ThreadProxy.Execute(new Func<YLDOrder[], bool>(_viewModels.Submit), _viewModels.Orders.ToArray(), this.DefaultCallback);
         }
-        private void Eixt_Click(object sender, RoutedEventArgs e)
+        private void Exit_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
@@ -161,23 +161,23 @@ namespace JSON.GTA.Logistics.YLD
             return null;
         }
 
-        private double Calc(double source, double value, string type, int disits = 2)
+        private double Calc(double source, double value, string type, int digits = 2)
         {
 
             switch (type)
             {
                 case "Add":
-                    return Math.Round(source + value, disits);
+                    return Math.Round(source + value, digits);
                 case "Subtract":
-                    return Math.Round(source - value, disits);
+                    return Math.Round(source - value, digits);
                 case "Multiply":
-                    return Math.Round(source * value, disits);
+                    return Math.Round(source * value, digits);
                 case "Divide":
                     try
                     {
                         if (value == 0D)
                             return source;
-                        return Math.Round(source / value, disits);
+                        return Math.Round(source / value, digits);
                     }
                     catch
                     {
@@ -276,13 +276,13 @@ namespace JSON.GTA.Logistics.YLD
                 {
                     foreach (var product in item.ContainProduct)
                     {
-                        var value2 = Calc(product.Count, value, tag);
-                        if (value2 < 1)
+                        var count = Calc(product.Count, value, tag);
+                        if (count < 1)
                         {
                             product.Count = 1;
                         }
                         else
-                            product.Count = value2;
+                            product.Count = count;
                     }
                 }
             }
