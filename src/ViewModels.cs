@@ -88,7 +88,6 @@ namespace JSON.GTA.Logistics.YLD
                 }
             }
         }
-        #region Prep
         /// <summary>
         /// 初始化类型为 ViewModels 的新实例。
         /// </summary>
@@ -279,7 +278,6 @@ namespace JSON.GTA.Logistics.YLD
                 }
             }
         }
-        #endregion
         #endregion
 
         /// <summary>
